@@ -1,6 +1,7 @@
 using com.melmedex.ingress.client.api.search;
 using com.melmedex.ingress.connector;
 using com.melmedex.ingress.connector.model;
+using PermissionAction = com.melmedex.ingress.commons.serializable.PermissionDataType;
 using System;
 using System.Collections.Generic;
 

@@ -7,6 +7,7 @@ using log4net;
 using CookComputing.XmlRpc;
 using com.melmedex.ingress.connector;
 using com.melmedex.ingress.connector.model;
+using PermissionAction = com.melmedex.ingress.commons.serializable.PermissionDataType;
 using com.melmedex.ingress.connector.model.spec;
 using com.melmedex.ingress.client.api.ipc;
 using com.melmedex.ingress.client.api.search;
@@ -611,11 +612,11 @@ namespace com.melmedex.ingress.client.api.impl
 
         /// <summary>
         /// Removes the listener associated with a download or upload.
-        /// The listener is currently kept registered.
         /// </summary>
         /// <param name="listener">Transfer event listener to remove.</param>
         public void RemoveTransferEventListener(TransferEventListener listener)
         {
+            ProcessManager.RemoveTransferEventListener(listener);
             return;
         }
 
