@@ -142,6 +142,9 @@ namespace EkmServer
         [DataMember] public string archiveId;
         [DataMember] public string userToken;
 
+        /// <summary>The name the client got when it opened or loaded the connection, which it keeps it under.</summary>
+        public string openedAs;
+
         public XmlRpcStruct ToStruct()
         {
             XmlRpcStruct data = Program.Struct("availableWorkspaces", availableWorkspaces.ToArray(), "host", location.ToString(),
@@ -202,7 +205,7 @@ namespace EkmServer
         public static void Close(Conn conn)
         {
             conn.opened = false;
-            EventManager.Broadcast(ConnectorEventReason.CONNECTION_CLOSED, conn.name);
+            EventManager.Broadcast(ConnectorEventReason.CONNECTION_CLOSED, conn.openedAs);
         }
 
         public XmlRpcStruct open(XmlRpcStruct parameters)
@@ -349,6 +352,7 @@ namespace EkmServer
             conn.archiveId = user.Object.ArchiveId;
             conn.userToken = user.Token;
             conn.opened = true;
+            conn.openedAs = conn.name;
             Known[conn.name] = conn;
             return conn.ToStruct();
         }
@@ -356,11 +360,14 @@ namespace EkmServer
 
     public class Connection
     {
+        /// <summary>Closes an open connection, saving it under saveName if asked; false when it is not open.</summary>
         public object close(string name, bool save, string saveName, bool force)
         {
             lock (Program.Lock)
             {
-                Conn conn = ConnectionFactory.Open(name);
+                Conn conn;
+                if (!ConnectionFactory.Known.TryGetValue(name, out conn) || !conn.opened)
+                    return false;
                 ConnectionFactory.Close(conn);
                 if (save)
                     Rename(conn, saveName, conn.savedCredentials);
