@@ -35,7 +35,22 @@ namespace EkmClient.Tests
             ConnectionFactory.Shutdown();
             Assert.False(File.Exists(fixture.PortFile));
 
+            // The example, a process of its own, reuses a server that another process started.
+            Process other = Process.Start(new ProcessStartInfo(Path.Combine(fixture.JavaHome, "bin", "java"),
+                "com.melmedex.ingress.client.api.ipc.Server -l \"" + Path.Combine(fixture.DataDir, "other.log") + "\" -s 0"));
+            Assert.True(ServerFixture.Eventually(() => File.Exists(fixture.PortFile)));
+            string example = Directory.GetFiles(Path.Combine(fixture.Top, "example", "bin"), "Example.dll", SearchOption.AllDirectories)[0];
+            ProcessStartInfo run = new ProcessStartInfo("dotnet", "\"" + example + "\"");
+            run.RedirectStandardOutput = true;
+            Process caller = Process.Start(run);
+            string output = caller.StandardOutput.ReadToEnd();
+            caller.WaitForExit();
+            Assert.Equal(0, caller.ExitCode);
+            Assert.Contains("Loaded example as alice", output);
+            Assert.True(other.WaitForExit(20000));
             Assert.False(File.Exists(fixture.PortFile));
+            ConnectionFactory.DeleteConnection("example");
+            ConnectionFactory.DeleteConnection("portal");
         }
 
         [Fact]

@@ -27,14 +27,17 @@ namespace EkmClient.Tests
         {
             Home = Directory.CreateTempSubdirectory("ekm-tests").FullName;
             Environment.SetEnvironmentVariable("HOME", Home);
-            string top = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(top, "stubs", "jre")))
-                top = Path.GetDirectoryName(top);
-            JavaHome = Path.Combine(top, "stubs", "jre");
+            Top = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(Top, "stubs", "jre")))
+                Top = Path.GetDirectoryName(Top);
+            JavaHome = Path.Combine(Top, "stubs", "jre");
             Environment.SetEnvironmentVariable("JAVA_HOME", JavaHome);
         }
 
         public string Home { get; }
+
+        /// <summary>The project's folder.</summary>
+        public string Top { get; }
 
         public string JavaHome { get; }
 
