@@ -58,6 +58,7 @@ namespace EkmServer
         public static readonly object Lock = new object();
 
         private static readonly Dictionary<string, object> services = new Dictionary<string, object>();
+        private static readonly object logLock = new object();
         private static HttpListener listener;
 
         public static string PortFile
@@ -106,7 +107,7 @@ namespace EkmServer
 
         public static void Log(string line)
         {
-            lock (services)
+            lock (logLock)
             {
                 File.AppendAllText(LogFile, DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
             }

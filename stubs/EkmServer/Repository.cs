@@ -380,19 +380,19 @@ namespace EkmServer
             return Transfer(connName, clientId, user =>
             {
                 List<KeyValuePair<ModelObject, string>> files = new List<KeyValuePair<ModelObject, string>>();
-                foreach (string source in sources)
+                foreach (ModelObject node in sources.Select(Node))
                 {
-                    ModelObject node = Node(source);
                     foreach (ModelObject file in Descendants(node).Where(n => n.IsFile()))
                     {
                         files.Add(new KeyValuePair<ModelObject, string>(file, Path.Combine(destination, node.Name + file.Path.Substring(node.Path.Length))));
                     }
-                    if (@lock && !this.@lock(connName, node.Path, true))
-                        throw new Fail(node.Path + " is locked by another user");
                 }
                 string taken = files.Select(f => f.Value).FirstOrDefault(local => File.Exists(local) && !overwrite);
                 if (taken != null)
                     throw new Fail("The local file exists: " + taken);
+                string locked = sources.FirstOrDefault(source => @lock && !this.@lock(connName, source, true));
+                if (locked != null)
+                    throw new Fail(locked + " is locked by another user");
                 Fetch(user, files, clientId, connName);
                 return Program.Struct("result", true);
             });
@@ -463,7 +463,7 @@ namespace EkmServer
             lock (Program.Lock)
             {
                 AdministrationManager.UserOf(connName);
-                return cachePaths.Keys.Any(id => cachePaths[id][0] == connName);
+                return cachePaths.Values.Any(paths => paths[0] == connName);
             }
         }
 

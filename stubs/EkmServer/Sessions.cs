@@ -145,6 +145,11 @@ namespace EkmServer
         /// <summary>The name the client got when it opened or loaded the connection, which it keeps it under.</summary>
         public string openedAs;
 
+        public Conn Copy()
+        {
+            return (Conn)MemberwiseClone();
+        }
+
         public XmlRpcStruct ToStruct()
         {
             XmlRpcStruct data = Program.Struct("availableWorkspaces", availableWorkspaces.ToArray(), "host", location.ToString(),
@@ -180,16 +185,13 @@ namespace EkmServer
         {
             string file = FileOf(conn.name);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            char[] password = conn.password;
-            bool opened = conn.opened;
-            conn.password = conn.savedCredentials ? password : null;
-            conn.opened = false;
+            Conn saved = conn.Copy();
+            saved.opened = false;
+            saved.password = conn.savedCredentials ? conn.password : null;
             using (FileStream stream = File.Create(file))
             {
-                serializer.WriteObject(stream, conn);
+                serializer.WriteObject(stream, saved);
             }
-            conn.password = password;
-            conn.opened = opened;
             return file;
         }
 
