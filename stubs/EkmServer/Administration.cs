@@ -90,7 +90,7 @@ namespace EkmServer
             lock (Program.Lock)
             {
                 User user;
-                return Users.TryGetValue(userName, out user) ? DataManager.Reply(user.Object, AdministrationManager.UserOf(name)) : new XmlRpcStruct();
+                return Users.TryGetValue(userName, out user) ? DataManager.Reply(user.Object, UserOf(name)) : new XmlRpcStruct();
             }
         }
 
@@ -99,7 +99,7 @@ namespace EkmServer
             lock (Program.Lock)
             {
                 Group group;
-                return Groups.TryGetValue(groupName, out group) ? DataManager.Reply(group.Object, AdministrationManager.UserOf(name)) : new XmlRpcStruct();
+                return Groups.TryGetValue(groupName, out group) ? DataManager.Reply(group.Object, UserOf(name)) : new XmlRpcStruct();
             }
         }
 

@@ -257,6 +257,8 @@ namespace EkmServer
                 }
                 User user = Authenticate(parameters);
                 conn.username = user.Name;
+                if (parameters.ContainsKey("password"))
+                    conn.password = ((string)parameters["password"]).ToCharArray();
                 if (!parameters.ContainsKey("workspace"))
                     parameters["workspace"] = conn.workspace;
                 return Start(conn, user, parameters);
