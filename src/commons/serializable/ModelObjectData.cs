@@ -9,17 +9,7 @@ namespace com.melmedex.ingress.commons.serializable {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [XmlRoot("modelObjectData", Namespace="http://www.melmedex.com/ingress/commons/serializable", IsNullable=false)]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.18020")]
-    public partial class ModelObjectData {
-        
-        private string archiveIdField;
-        
-        private ReferenceDataBasicType basicTypeField;
-        
-        private string refNameField;
-        
-        private string pathField;
-        
-        private string typenameField;
+    public partial class ModelObjectData : ReferenceData {
         
         private ReferenceData parentRefField;
         
@@ -30,51 +20,6 @@ namespace com.melmedex.ingress.commons.serializable {
         private VariantDataMapEntry[] propertiesMapField;
         
         private ModelSpecData specDataField;
-        
-        public string archiveId {
-            get {
-                return this.archiveIdField;
-            }
-            set {
-                this.archiveIdField = value;
-            }
-        }
-        
-        public ReferenceDataBasicType basicType {
-            get {
-                return this.basicTypeField;
-            }
-            set {
-                this.basicTypeField = value;
-            }
-        }
-        
-        public string refName {
-            get {
-                return this.refNameField;
-            }
-            set {
-                this.refNameField = value;
-            }
-        }
-        
-        public string path {
-            get {
-                return this.pathField;
-            }
-            set {
-                this.pathField = value;
-            }
-        }
-        
-        public string typename {
-            get {
-                return this.typenameField;
-            }
-            set {
-                this.typenameField = value;
-            }
-        }
         
         public ReferenceData parentRef {
             get {
