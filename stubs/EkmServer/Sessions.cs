@@ -142,9 +142,6 @@ namespace EkmServer
         [DataMember] public string archiveId;
         [DataMember] public string userToken;
 
-        /// <summary>The name the client got when it opened or loaded the connection, which it keeps it under.</summary>
-        public string openedAs;
-
         public Conn Copy()
         {
             return (Conn)MemberwiseClone();
@@ -207,7 +204,7 @@ namespace EkmServer
         public static void Close(Conn conn)
         {
             conn.opened = false;
-            EventManager.Broadcast(ConnectorEventReason.CONNECTION_CLOSED, conn.openedAs);
+            EventManager.Broadcast(ConnectorEventReason.CONNECTION_CLOSED, conn.name);
         }
 
         public XmlRpcStruct open(XmlRpcStruct parameters)
@@ -356,7 +353,6 @@ namespace EkmServer
             conn.archiveId = user.Object.ArchiveId;
             conn.userToken = user.Token;
             conn.opened = true;
-            conn.openedAs = conn.name;
             Known[conn.name] = conn;
             return conn.ToStruct();
         }

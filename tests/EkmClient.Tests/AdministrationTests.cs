@@ -67,7 +67,11 @@ namespace EkmClient.Tests
 
             Assert.True(Math.Abs((admin.GetServerTime() - DateTime.Now).TotalMinutes) < 1);
             Assert.Equal("SI", admin.GetCurrentUnitSystem());
-            Assert.Equal("US Customary", ServerFixture.Open("alice").GetAdministrationManager().GetCurrentUnitSystem());
+            Connection alice = ServerFixture.Open("alice");
+            AdministrationManager aliceAdmin = alice.GetAdministrationManager();
+            alice.Save("alice-" + suffix);
+            Assert.Equal("US Customary", aliceAdmin.GetCurrentUnitSystem());
+            alice.Delete();
         }
     }
 }

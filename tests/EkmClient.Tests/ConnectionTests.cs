@@ -95,8 +95,11 @@ namespace EkmClient.Tests
             Assert.Equal("bob-saved", ConnectionFactory.FindConnection(ServerFixture.Host, "Engineering").GetName());
             Assert.Equal("bob-saved", ConnectionFactory.FindConnection(ServerFixture.Host, "bob", "bob-secret").GetName());
             Assert.Null(ConnectionFactory.FindConnection(ServerFixture.Host, "bob", "other"));
+            Dictionary<string, ConnectionDetails> listed = ConnectionFactory.GetConnections();
             conn.Close();
-            Assert.True(ServerFixture.Eventually(() => ConnectionFactory.GetConnection("bob@localhost:8080") == null));
+            Assert.True(ServerFixture.Eventually(() => ConnectionFactory.GetConnection("bob-saved") == null));
+            Assert.True(ConnectionFactory.HasConnection("bob-saved"));
+            Assert.True(listed["bob-saved"].IsOpened());
 
             Connection stored = ConnectionFactory.Load("bob-saved");
             Assert.Equal("Engineering", stored.GetWorkspace());
@@ -146,7 +149,10 @@ namespace EkmClient.Tests
             Assert.Equal("Engineering", conn.GetWorkspace());
             string file = conn.Save();
             Assert.True(conn.IsSaved());
+            conn.Save("bob-work", true);
+            Assert.Same(conn, ConnectionFactory.GetConnection("bob-work"));
             conn.Close("bob-renamed");
+            Assert.Null(ConnectionFactory.GetConnection("bob-renamed"));
             Assert.Equal("bob-renamed", conn.GetName());
             Assert.False(conn.IsOpen());
             Assert.False(conn.IsLoggedIn());
@@ -172,8 +178,10 @@ namespace EkmClient.Tests
             Assert.Null(ConnectionFactory.GetConnection(unsaved.GetName()));
             Assert.Contains("kept", ConnectionFactory.GetConnectionNames());
             Assert.DoesNotContain(unsaved.GetName(), ConnectionFactory.GetConnectionNames());
-            // A saved connection stays in the factory's table after Shutdown; opening it again replaces it.
-            ServerFixture.Open("bob");
+            Assert.Null(ConnectionFactory.GetConnection("kept"));
+            Connection again = ConnectionFactory.Load("kept");
+            Assert.NotSame(saved, again);
+            Assert.True(again.IsLoggedIn());
             ConnectionFactory.DeleteConnection("kept");
         }
 
@@ -185,6 +193,7 @@ namespace EkmClient.Tests
             Assert.Equal("portal", opened.Name);
             Assert.True(opened.IsOpen);
             Assert.True(opened.HasCredentials);
+            Assert.Equal(new[] { "Default", "Engineering" }, opened.Workspaces);
             IConnection existing = factory.OpenExisting("portal", false);
             Assert.Equal("Engineering", existing.ActiveWorkspace);
             Assert.Contains("portal", factory.GetConnectionNames());
@@ -197,6 +206,7 @@ namespace EkmClient.Tests
             Connection conn = ConnectionFactory.GetConnection("portal");
             Assert.Same(conn.GetRsmJobManager(), conn.GetRsmJobManager());
             conn.Close();
+            Assert.False(listed.IsOpen);
             ConnectionFactory.DeleteConnection("portal");
         }
     }

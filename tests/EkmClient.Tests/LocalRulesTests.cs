@@ -52,6 +52,10 @@ namespace EkmClient.Tests
             Assert.Equal("", spec.GetTypeAttributeValue(ModelSpec.ICON_ATTRIBUTE));
             Assert.Null(spec.GetTypeAttributeValue("missing"));
             Assert.Equal(ModelSpec.DEFAULT_TYPE_NAME, new ChildModelSpec().BaseTypeName);
+            Assert.Equal(ModelSpec.DEFAULT_TYPE_NAME, spec.BaseTypeName);
+            Assert.False(spec.IsMixin());
+            Assert.False(new ModelSpec().IsMixin());
+            Assert.Null(spec.GetPropertySpec("missing"));
         }
 
         [Fact]
@@ -117,6 +121,7 @@ namespace EkmClient.Tests
             op.SetAllowSubExpressionSearch(true);
             op.AddRow(query.CreateQueryRow("name", Condition.LIKE, "wing*"));
             op.AddRow(query.CreateQueryRow("tags", Condition.LIST_DOESNT_CONTAIN, "old"));
+            op.AddRow(query.CreateQueryRow("tags", Condition.LIST_CONTAINS, new List<string> { "a", "b" }));
             DateTimeOffset date = new DateTimeOffset(2020, 1, 2, 3, 4, 5, TimeSpan.FromHours(1));
             QueryOperation sub = new QueryOperation();
             sub.AddRow(query.CreateQueryRow("creationTime", Condition.GREATER_OR_EQUAL, date.LocalDateTime));
@@ -129,7 +134,8 @@ namespace EkmClient.Tests
             Assert.Equal(Query.PROPERTY_SEARCH, search.type);
             Assert.Equal("/My Data", search.parentPath);
             Assert.Equal(SearchOperation.any, search.@operator.operation);
-            Assert.Equal(new[] { "jcr:like", "ne" }, search.@operator.row.Select(r => r.condition));
+            Assert.Equal(new[] { "jcr:like", "ne", "=" }, search.@operator.row.Select(r => r.condition));
+            Assert.Equal("a,b", search.@operator.row[2].value);
             Assert.Equal("Simulation", search.@operator.row[0].typeName);
             SearchOperator nested = Assert.Single(search.@operator.@operator);
             Assert.Equal(SearchOperation.all, nested.operation);
@@ -238,7 +244,7 @@ namespace EkmClient.Tests
         }
 
         [Fact]
-        public void CredentialsMatchNeedsPasswordAndUsername()
+        public void DetailsMatchCredentialsAndEqualThemselves()
         {
             ConnectionDetails details = new ConnectionDetails("c", new Uri("http://h"), "Default", "alice", "pw".ToCharArray(), true, false);
             Assert.True(details.CredentialsMatch("alice", "pw"));
@@ -246,6 +252,7 @@ namespace EkmClient.Tests
             Assert.False(details.CredentialsMatch("alice", "pw2"));
             Assert.False(details.CredentialsMatch("alice", "px"));
             Assert.Throws<NullReferenceException>(() => details.CredentialsMatch("alice", null));
+            Assert.True(details.Equals(details));
         }
     }
 }

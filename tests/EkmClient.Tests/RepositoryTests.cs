@@ -100,6 +100,7 @@ namespace EkmClient.Tests
             Assert.Equal(top.Path + "/middle/leaf", top.GetDescendent("middle/leaf").Path);
             Assert.Null(top.GetDescendent("middle/none"));
             Assert.Equal(new[] { "middle" }, alice.FindByPath(top.Path).GetChildNames());
+            Assert.Equal("Folder", alice.FindByPath(top.Path).GetChild("middle").GetTypeName());
 
             top.AddProperty("__user__", "owner", new Variant(VariantDataType.STRING, "team"));
             top.SetRetentionPolicy(true, false, DateTime.Now.AddDays(-1));

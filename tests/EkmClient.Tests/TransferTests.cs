@@ -76,6 +76,7 @@ namespace EkmClient.Tests
             Assert.Equal(cacheId, listener.Calls[3].Value.CacheId);
             Assert.Equal(new[] { "a.txt", "sub" }, alice.GetListing(folder + "/case").Select(o => o.Name));
             Assert.True(alice.FindByPath(folder + "/case/a.txt").IsFile());
+            Assert.True(alice.FindByPath(folder + "/case").GetChild("a.txt").IsFile());
 
             alice.Download(new List<string> { folder + "/case" }, Path.Combine(local, "back"), false, listener);
             listener.WaitForEnds(2);

@@ -413,6 +413,11 @@ namespace com.melmedex.ingress.client.api
                         }
                     }
                 }
+                else
+                {
+                    // The same instance is equal to itself.
+                    match = true;
+                }
             }
 
             return match;

@@ -29,8 +29,8 @@ namespace com.melmedex.ingress.client.api
         private static Dictionary<string, Connection> OPEN_CONNECTIONS = new Dictionary<string, Connection>();
 
         /// <summary>
-        /// GetConnections clears this dictionary before rebuilding it. A dictionary a caller got
-        /// from an earlier call can therefore be emptied by a later one.
+        /// GetConnections replaces this dictionary with a new one on each call, so a dictionary a
+        /// caller got from an earlier call stays as it was.
         /// </summary>
         private static Dictionary<string, ConnectionDetails> CONNECTION_DETAILS = new Dictionary<string, ConnectionDetails>();
 
@@ -61,6 +61,24 @@ namespace com.melmedex.ingress.client.api
                 if (OPEN_CONNECTIONS.ContainsKey(name))
                 {
                     OPEN_CONNECTIONS.Remove(name);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 	Used internally to file a connection that is being renamed under its new name. A
+        /// closed one leaves the table, as its CONNECTION_CLOSED event would take it out.
+        /// @category internal
+        /// </summary>
+        internal static void ConnectionRenamed(Connection conn, string newName)
+        {
+            lock (typeof(ConnectionFactory))
+            {
+                if (GetConnection(conn.GetName()) == conn)
+                {
+                    OPEN_CONNECTIONS.Remove(conn.GetName());
+                    if (conn.IsOpen())
+                        OPEN_CONNECTIONS[newName] = conn;
                 }
             }
         }
@@ -205,9 +223,9 @@ namespace com.melmedex.ingress.client.api
         /// </summary>
         public static Dictionary<string, ConnectionDetails> GetConnections()
         {
-            // Cleared first in both branches, so a failed reload leaves the dictionary empty
+            // Started anew in both branches, so a failed reload leaves the dictionary empty
             // rather than stale.
-            CONNECTION_DETAILS.Clear();
+            CONNECTION_DETAILS = new Dictionary<string, ConnectionDetails>();
             if (ProcessManager.IsServerStarted())
             {
                 XmlRpcStruct data = GetInterface().getConnections();
@@ -536,6 +554,8 @@ namespace com.melmedex.ingress.client.api
 
                 // Stopped last, because the deletions above still need the server interface.
                 ProcessManager.StopServer();
+                // The connections are bound to the stopped server, so none stays in the table.
+                OPEN_CONNECTIONS.Clear();
             }
         }
 
@@ -556,8 +576,8 @@ namespace com.melmedex.ingress.client.api
         /// </summary>
         private static void GetNamesFromConnectionFiles(List<string> names)
         {
-            // Clears the shared dictionary, which the loop below then refills.
-            CONNECTION_DETAILS.Clear();
+            // Starts a new shared dictionary, which the loop below then fills.
+            CONNECTION_DETAILS = new Dictionary<string, ConnectionDetails>();
             string ekmDataDir = PathUtils.GetEkmDataDir();
             ekmDataDir = Path.Combine(ekmDataDir, "connections");
 

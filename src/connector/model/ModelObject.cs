@@ -202,8 +202,8 @@ namespace com.melmedex.ingress.connector.model
 	    public static System.Collections.Generic.Dictionary<string, ModelObject> CreateChildren(ReferenceDataMapEntry[] references)
         {
 
-            // Children are built as light stubs holding only name, path, archive id, container
-            // flag and type name, with no properties, spec, file flag or connection. A later entry
+            // Children are built as light stubs holding only name, path, archive id, file and
+            // container flags and type name, with no properties, spec or connection. A later entry
             // with the same name replaces an earlier one.
             Dictionary<string, ModelObject> map = new Dictionary<string, ModelObject>();
             if (references != null) 
@@ -222,7 +222,9 @@ namespace com.melmedex.ingress.connector.model
                 if (@ref.Name == null)
                     @ref.Name = mapEntry.key;
                 @ref.Path = refData.path;
+                @ref.SetFile(refData.basicType == ReferenceDataBasicType.FILE);
                 @ref.SetContainer(refData.basicType == ReferenceDataBasicType.CONTAINER);
+                @ref.Spec = null;
                 @ref.typename = refData.typename;
                 map[@ref.Name] = @ref;
 	        }

@@ -25,7 +25,11 @@ namespace com.melmedex.ingress.client.api.impl
 
         private IAdministrationManager iam;
 
-        private string connName;
+        // Read on each call, so a renamed connection is addressed by its new name.
+        private string connName
+        {
+            get { return conn.GetName(); }
+        }
 
         /// <summary>
         /// 	Create a new administration manager for the given connection.
@@ -36,9 +40,6 @@ namespace com.melmedex.ingress.client.api.impl
         {
             this.conn = conn;
 
-            // The name is read once here, and every call except ExecuteScript sends this cached
-            // value. ExecuteScript reads conn.GetName() on each call instead.
-            connName = conn.GetName();
             // The proxy is fetched once at construction, and every later call on this instance
             // reuses it.
             iam = ProcessManager.GetAdministrationManager();

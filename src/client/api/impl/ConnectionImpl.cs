@@ -86,6 +86,7 @@ namespace com.melmedex.ingress.client.api.impl
 
             // The local name may change only after that call, because the call needs the old name
             // to address the session.
+            ConnectionFactory.ConnectionRenamed(this, name);
             details.SetName(name);
             details.SetSaved(true);
             return;
@@ -275,6 +276,7 @@ namespace com.melmedex.ingress.client.api.impl
             // The old name goes first so the connector can find the session; the local name
             // switches only after the call returns.
             ic.save(details.GetName(), name, saveCredentials);
+            ConnectionFactory.ConnectionRenamed(this, name);
             details.SetName(name);
             details.SetSavedCredentials(saveCredentials);
             details.SetSaved(true);

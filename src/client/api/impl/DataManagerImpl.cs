@@ -902,6 +902,8 @@ namespace com.melmedex.ingress.client.api.impl
             }
             finally
             {
+                /* Always remove the listener */
+                ProcessManager.RemoveTransferEventListener(listener);
             }
             return cacheId;
         }

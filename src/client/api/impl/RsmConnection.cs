@@ -50,8 +50,7 @@ namespace com.melmedex.ingress.client.api.impl
 		// Verify if the connection is established.
 		protected override bool GetIsOpen()
 		{
-			// With details present, the open state comes from the details even when a live
-			// connection was found.
+			// Once a live connection is known, the open state comes from it; else from the details.
 			bool isOpen = false;
 			if (details != null) 
 			{
@@ -65,7 +64,7 @@ namespace com.melmedex.ingress.client.api.impl
 						this.conn = conn;
 					}
 				}
-				isOpen = details.IsOpened();
+				isOpen = conn != null ? conn.IsOpen() : details.IsOpened();
 			}
 			else if (conn != null) 
 			{
@@ -79,8 +78,8 @@ namespace com.melmedex.ingress.client.api.impl
 		// The workspace options retrieved during client login
 		protected override ReadOnlyCollection<string> GetWorkspaces()
 		{
-			// Relies on details, so it works only for wrappers built from ConnectionDetails.
-			return new ReadOnlyCollection<string>(details.GetAvailableWorkspaces());
+			// From the details, or from the connection for wrappers built from one.
+			return new ReadOnlyCollection<string>(details != null ? details.GetAvailableWorkspaces() : conn.GetWorkspaces());
 		}
 	}
 }

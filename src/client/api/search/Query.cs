@@ -259,6 +259,10 @@ namespace com.melmedex.ingress.client.api.search
 				string DATE_FORMAT = "yyyy-MM-ddTHH:mm:ss.fffffffzzz";
 				convertedValue = value.GetDate().ToString(DATE_FORMAT);
 			}
+			else if (value.IsMultivalued())
+			{
+				convertedValue = string.Join(",", value.GetStringList());
+			}
 			else {
 				// The row value must not be null here, and neither may the object it wraps.
 				convertedValue = value.GetObject().ToString();

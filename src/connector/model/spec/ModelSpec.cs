@@ -211,7 +211,7 @@ namespace com.melmedex.ingress.connector.model.spec
         /// <param name="typename">name of the ModelSpec instance</param>
         /// <param name="modelObjectClass">calss of the model</param>
         public ModelSpec(String typename, String modelObjectClass) :
-          this(typename, modelObjectClass, "type", null)
+          this(typename, modelObjectClass, null, SPEC_TYPE_TYPE)
         {
         }
 
@@ -323,7 +323,7 @@ namespace com.melmedex.ingress.connector.model.spec
 
                 DateTime expire = DateTime.Now;
                 int defaultExpire = GetDefaultRetentionPolicy();
-                expire.AddDays(defaultExpire);
+                expire = expire.AddDays(defaultExpire);
                 PropertySpec expirationDateProperty = new DateSpec(expire);
                 AddPropertySpec(EXPIRATION_DATE_PROPERTY, expirationDateProperty);
                 PropertySpec updateExpireProperty = new BooleanSpec(true);
@@ -651,9 +651,8 @@ namespace com.melmedex.ingress.connector.model.spec
 
         public PropertySpec GetPropertySpec(string name)
         {
-            // Throws KeyNotFoundException for an unknown name, unlike GetTypeAttributeValue, which
-            // returns null.
-            return PropertySpecs[name];
+            // An unknown name gives null, as in GetTypeAttributeValue.
+            return PropertySpecs.ContainsKey(name) ? PropertySpecs[name] : null;
         }
 
         public Dictionary<string, List<string>>.KeyCollection GetTypeAttributeNames()
