@@ -92,6 +92,7 @@ namespace EkmClient.Tests
         {
             RecordingListener listener = new RecordingListener();
             alice.Upload(new List<string> { Path.Combine(local, "case", "a.txt") }, folder, listener, false);
+            listener.WaitForEnds(1);
             EkmException refused = Assert.Throws<EkmException>(() =>
                 alice.Upload(new List<string> { Path.Combine(local, "case", "a.txt") }, folder, listener, false));
             listener.WaitForEnds(2);
