@@ -652,7 +652,9 @@ namespace com.melmedex.ingress.connector.model.spec
         public PropertySpec GetPropertySpec(string name)
         {
             // An unknown name gives null, as in GetTypeAttributeValue.
-            return PropertySpecs.ContainsKey(name) ? PropertySpecs[name] : null;
+            PropertySpec spec;
+            PropertySpecs.TryGetValue(name, out spec);
+            return spec;
         }
 
         public Dictionary<string, List<string>>.KeyCollection GetTypeAttributeNames()
