@@ -4,6 +4,8 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
 using com.melmedex.ingress.client.api;
 using com.melmedex.ingress.client.api.impl;
 using com.melmedex.ingress.connector;
@@ -54,6 +56,39 @@ namespace EkmClient.Tests
         }
 
         [Fact]
+        public async Task NoisyServerStartsAndOneThatNeverAnswersIsReported()
+        {
+            ConnectionFactory.Shutdown();
+            try
+            {
+                UseJava("yes noise | head -c 1000000 >&2\nexec \"" + Path.Combine(fixture.JavaHome, "bin", "java") + "\" \"$@\"");
+                Assert.True(ServerFixture.Open("alice").IsLoggedIn());
+                ConnectionFactory.Shutdown();
+
+                UseJava("mkdir -p \"$HOME/.ekm\"\nprintf 1 > \"$HOME/.ekm/.ekmIpcPort\"\nsleep 2");
+                Task<Exception> open = Task.Run(() => Record.Exception(() => ServerFixture.Open("alice")));
+                Assert.Same(open, await Task.WhenAny(open, Task.Delay(30000)));
+                Assert.IsType<WebException>(await open);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("JAVA_HOME", fixture.JavaHome);
+                File.Delete(fixture.PortFile);
+                ConnectionFactory.Shutdown();
+            }
+        }
+
+        /// <summary>Points JAVA_HOME at a launcher that runs the given shell lines.</summary>
+        private static void UseJava(string script)
+        {
+            string java = Path.Combine(Directory.CreateTempSubdirectory("ekm-jre").CreateSubdirectory("bin").FullName, "java");
+            File.WriteAllText(java, "#!/bin/sh\n" + script + "\n");
+            if (!OperatingSystem.IsWindows())
+                File.SetUnixFileMode(java, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            Environment.SetEnvironmentVariable("JAVA_HOME", Path.GetDirectoryName(Path.GetDirectoryName(java)));
+        }
+
+        [Fact]
         public void OpenByPasswordTokenAndUserId()
         {
             Connection byPassword = ServerFixture.Open("alice", "Engineering");
@@ -96,6 +131,7 @@ namespace EkmClient.Tests
             Assert.Equal("bob-saved", ConnectionFactory.FindConnection(ServerFixture.Host, "bob", "bob-secret").GetName());
             Assert.Null(ConnectionFactory.FindConnection(ServerFixture.Host, "bob", "other"));
             Dictionary<string, ConnectionDetails> listed = ConnectionFactory.GetConnections();
+            Assert.Single(new HashSet<Connection> { new ConnectionImpl(listed["bob-saved"]), new ConnectionImpl(listed["bob-saved"]) });
             conn.Close();
             Assert.True(ServerFixture.Eventually(() => ConnectionFactory.GetConnection("bob-saved") == null));
             Assert.True(ConnectionFactory.HasConnection("bob-saved"));
@@ -127,7 +163,7 @@ namespace EkmClient.Tests
             Assert.Contains("offline", ConnectionFactory.GetConnectionNames());
 
             string properties = Path.Combine(fixture.DataDir, "ekm.properties");
-            File.WriteAllText(properties, "# saved\nconnection.1=first,http://h\n");
+            File.WriteAllText(properties, "# saved\n\nconnection.1=first,http://h\n");
             try
             {
                 Assert.Equal(new List<string> { "first" }, ConnectionFactory.GetConnectionNames());

@@ -59,6 +59,18 @@ namespace EkmClient.Tests
         }
 
         [Fact]
+        public void SpecRoundTripKeepsSpecTypeLabelAndClass()
+        {
+            ModelSpec spec = new ModelSpec("Tagged", "Tag", null, ModelSpec.SPEC_TYPE_MIXIN);
+            spec.Label = "Tags";
+            ModelSpec back = ModelSpec.Deserialize(Utils.SerializeObjectToString(spec.Serialize(), new XmlSerializer(typeof(ModelSpecData))));
+            Assert.True(back.IsMixin());
+            Assert.Equal("Tags", back.Label);
+            ModelSpec type = ModelSpec.Deserialize(Utils.SerializeObjectToString(new ModelSpec("Part", "PartObject").Serialize(), new XmlSerializer(typeof(ModelSpecData))));
+            Assert.Equal("PartObject", type.ModelObjectClassName);
+        }
+
+        [Fact]
         public void EnumeratedPropertyWithOutsideDefaultTakesAnEnumeration()
         {
             ModelSpec spec = new ModelSpec("Part");
@@ -193,6 +205,8 @@ namespace EkmClient.Tests
         public void LockExpiryAndLocalPermissionsReadTheProperties()
         {
             ModelObject obj = new ModelObject();
+            Assert.False(obj.IsLocked("alice"));
+            Assert.False(obj.HasPermission("modify"));
             obj.Path = "/My Data/x";
             obj.SetUserProperty("checkinPolicy", new Variant(VariantDataType.STRING, "lockingEnabled"));
             obj.SetUserProperty("checkedOutBy", new Variant(VariantDataType.STRING, "alice"));
@@ -253,6 +267,12 @@ namespace EkmClient.Tests
             Assert.False(details.CredentialsMatch("alice", "px"));
             Assert.Throws<NullReferenceException>(() => details.CredentialsMatch("alice", null));
             Assert.True(details.Equals(details));
+            ConnectionDetails same = new ConnectionDetails("c", new Uri("http://h"), "Other", "alice", "pw".ToCharArray(), false, false);
+            Assert.True(details.Equals(same));
+            Assert.Equal(details.GetHashCode(), same.GetHashCode());
+            Assert.False(details.Equals(new ConnectionDetails("c", new Uri("http://h"), "Default", "alice", "px".ToCharArray(), true, false)));
+            ConnectionDetails empty = new ConnectionDetails("c", new Uri("http://h"), "Default", "alice", new char[0], true, false);
+            Assert.False(empty.Equals(new ConnectionDetails("c", new Uri("http://h"), "Default", "alice", null, true, false)));
         }
     }
 }

@@ -174,6 +174,13 @@ namespace EkmClient.Tests
         [Fact]
         public void SpecsSubscriptionsAnalysisProjectAndScripts()
         {
+            Connection closed = ServerFixture.Open("bob");
+            DataManager bob = closed.GetDataManager();
+            closed.Close();
+            Assert.Throws<EkmException>(() => bob.GetModelSpecs());
+            ServerFixture.Open("bob");
+            Assert.Contains("Simulation", bob.GetModelSpecs().Keys);
+
             Dictionary<string, ModelSpec> specs = alice.GetModelSpecs();
             Assert.Equal("Simulation", specs["Simulation"].TypeName);
             Assert.Contains(ModelSpec.MODIFY_ACTION, specs["Folder"].GetPermissionActionNames());

@@ -392,7 +392,7 @@ namespace com.melmedex.ingress.client.api
             // compares equal to this one.
             if (obj != null && obj.GetType().Equals(GetType()))
             {
-                if (GetHashCode() != obj.GetHashCode())
+                if (!ReferenceEquals(this, obj))
                 {
                     ConnectionDetails other = (ConnectionDetails)obj;
 
@@ -405,7 +405,7 @@ namespace com.melmedex.ingress.client.api
                             if (username != null && username.Equals(other.username))
                             {
                                 // The passwords are compared character by character, in order.
-                                if (password != null && password.SequenceEqual(other.password))
+                                if (password != null && other.password != null && password.SequenceEqual(other.password))
                                 {
                                     match = true;
                                 }
@@ -423,9 +423,12 @@ namespace com.melmedex.ingress.client.api
             return match;
         }
 
+        /// <summary>
+        /// 	From the name, location and username, so details that are equal share it.
+        /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return HashCode.Combine(name, location, username);
         }
 
         internal void SetAvailableWorkspaces(string[] workspaces)

@@ -40,8 +40,16 @@ namespace com.melmedex.ingress.client.api
         private static IConnectionFactory icf;
 
         /// <summary>
-        /// Runs when any instance is finalized. It closes the connections and stops the server, all
-        /// of which are shared statics.
+        /// All members are static, so no instance is made, and none can be finalized while the
+        /// shared connections are still in use.
+        /// </summary>
+        private ConnectionFactory()
+        {
+        }
+
+        /// <summary>
+        /// Would close the connections and stop the server, all of which are shared statics; the
+        /// private constructor keeps it from running.
         /// </summary>
         ~ConnectionFactory()
         {
@@ -171,9 +179,12 @@ namespace com.melmedex.ingress.client.api
         {
             // Only the local table is consulted; nothing is loaded or requested from the server.
             Connection conn = null;
-            if (OPEN_CONNECTIONS.ContainsKey(name))
+            lock (typeof(ConnectionFactory))
             {
-                conn = OPEN_CONNECTIONS[name];
+                if (OPEN_CONNECTIONS.ContainsKey(name))
+                {
+                    conn = OPEN_CONNECTIONS[name];
+                }
             }
 
             return conn;
@@ -620,24 +631,20 @@ namespace com.melmedex.ingress.client.api
             if (!File.Exists(ekmDataDir))
                 return;
 
-            StreamReader reader = new StreamReader(ekmDataDir);
+            using StreamReader reader = new StreamReader(ekmDataDir);
             string line = null;
             while ((line = reader.ReadLine()) != null)
             {
                 // Only lines whose very first character is '#' are skipped, so leading whitespace
-                // before '#' does not count.
-                if (!line.StartsWith("#"))
+                // before '#' does not count. A line without '=', such as a blank one, holds no name.
+                if (!line.StartsWith("#") && line.Contains('='))
                 {
-                    // Every other line must contain '='; a line without one, including a blank
-                    // line, throws IndexOutOfRangeException.
                     string urlString = line.Split('=')[1];
                     // The text after the first '=' is cut at the first comma. For example, "a=b,c"
                     // adds "b".
                     names.Add(urlString.Split(',')[0]);
                 }
             }
-
-            reader.Close();
         }
 
         /// <summary>

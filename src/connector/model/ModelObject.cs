@@ -508,8 +508,9 @@ namespace com.melmedex.ingress.connector.model
     {
         bool ret = false;
         Variant allowedActions = obj.GetProperty("__allowed_actions__");
-        List<string> actions = allowedActions.GetStringList();
-        // The action must be an exact, case-sensitive entry in "__allowed_actions__".
+        List<string> actions = allowedActions != null ? allowedActions.GetStringList() : new List<string>();
+        // The action must be an exact, case-sensitive entry in "__allowed_actions__"; without it
+        // nothing is allowed.
         ret = actions.Contains(action);
         return ret;
     }
@@ -564,13 +565,15 @@ namespace com.melmedex.ingress.connector.model
 
 	/// <summary>
 	/// Unlike GetCheckinStatus, the policy must equal "lockingEnabled" exactly and admin rights are
-	/// not considered; only the named user holding the lock counts.
+	/// not considered; only the named user holding the lock counts. An item without either
+	/// property, such as an unversioned one, is not locked.
 	/// </summary>
 	public bool IsLocked(string username)
     {
         Variant policyVariant = GetProperty("checkinPolicy");
-        string policy = policyVariant.IsMultivalued() ? policyVariant.GetStringList()[1] : policyVariant.GetString();
-        string @lock = GetProperty("checkedOutBy").GetString();
+        string policy = policyVariant == null ? "" : policyVariant.IsMultivalued() ? policyVariant.GetStringList()[1] : policyVariant.GetString();
+        Variant lockVariant = GetProperty("checkedOutBy");
+        string @lock = lockVariant != null ? lockVariant.GetString() : null;
         bool ret = policy.Equals("lockingEnabled") && @lock != null && username != null && @lock.Equals(username);
         return ret;
     }

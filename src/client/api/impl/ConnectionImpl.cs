@@ -310,7 +310,7 @@ namespace com.melmedex.ingress.client.api.impl
 
         /// <summary>
         /// Helper method supports equals comparison by comparing
-        /// the Connection's hashcodes.
+        /// the Connections' details.
         /// </summary>
         /// <param name="obj">Object to compare to</param>
         /// <returns>If this Connection is equal to the provided connection</returns>
@@ -320,14 +320,14 @@ namespace com.melmedex.ingress.client.api.impl
             // Only the exact same runtime type can compare equal; a subclass instance never does.
             if (obj != null && obj.GetType().Equals(this.GetType()))
             {
-                if (this.GetHashCode() == obj.GetHashCode())
+                if (ReferenceEquals(this, obj))
                 {
                     equal = true;
                 }
                 else
                 {
                     ConnectionImpl toCompare = (ConnectionImpl)obj;
-                    // Different hash codes fall through to a comparison of the connection details.
+                    // Another instance falls through to a comparison of the connection details.
                     if (this.details.Equals(toCompare.details))
                     {
                         equal = true;
@@ -341,10 +341,10 @@ namespace com.melmedex.ingress.client.api.impl
         /// <summary>
         /// Returns a (model based) hashcode.
         /// </summary>
-        /// <returns>A model based hashcodes.</returns>
+        /// <returns>The hash code of the connection details.</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return details.GetHashCode();
         }
     }
 }

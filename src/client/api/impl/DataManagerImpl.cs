@@ -404,11 +404,11 @@ namespace com.melmedex.ingress.client.api.impl
         /// <returns>Dictionary of model specs mapped to ModelObject type names</returns>
         public Dictionary<string, ModelSpec> GetModelSpecs()
         {
-            // Only the first call contacts the connector. Spec changes made later on the server
-            // are not seen through this manager.
+            // Only the first call that succeeds contacts the connector. Spec changes made later on
+            // the server are not seen through this manager.
             if (this.specs == null)
             {
-                this.specs = new Dictionary<string, ModelSpec>();
+                Dictionary<string, ModelSpec> loaded = new Dictionary<string, ModelSpec>();
                 XmlRpcStruct result =
                     idm.getModelSpecs(this.conn.GetName());
 
@@ -422,9 +422,10 @@ namespace com.melmedex.ingress.client.api.impl
                 // ModelSpec.Deserialize.
                 foreach (string typename in result2.Keys)
                 {
-                    specs[typename] =
+                    loaded[typename] =
                         ModelSpec.Deserialize(result2[typename].ToString());
                 }
+                this.specs = loaded;
             }
             return specs;
         }

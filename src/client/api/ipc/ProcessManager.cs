@@ -204,13 +204,14 @@ namespace com.melmedex.ingress.client.api.ipc
         }
 
         /// <summary>
-        /// Registers only once per singleton. If registration fails, the port file is treated as
-        /// stale, deleted and the connection retried, which starts a new server. The retry repeats
-        /// with no limit while registration keeps failing.
+        /// Registers only once per singleton. If registration with a server found through the port
+        /// file fails, the file is treated as stale, deleted and the connection retried, which
+        /// starts a new server. If a server started here fails to register, the error is thrown.
         /// </summary>
         private void ConnectToServer()
         {
-            if (!PortFileExists())
+            bool portFileFound = PortFileExists();
+            if (!portFileFound)
             {
                 StartXmlRpcServer();
             }
@@ -231,6 +232,8 @@ namespace com.melmedex.ingress.client.api.ipc
                 catch (WebException e)
                 {
                     log.Warn("Error connecting to XML-RPC server", e);
+                    if (!portFileFound)
+                        throw;
                     DeletePortFile();
                     ConnectToServer();
                 }
@@ -425,6 +428,9 @@ namespace com.melmedex.ingress.client.api.ipc
                 }
                 else
                 {
+                    // Drained in the background, so a full pipe never blocks the server.
+                    if (psi.RedirectStandardError)
+                        p.BeginErrorReadLine();
                     xmlRpcPort = ReadPortFile();
                     log.Info("XML-RPC server started on port: " + xmlRpcPort);
                 }

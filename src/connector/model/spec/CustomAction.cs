@@ -11,7 +11,7 @@ namespace com.melmedex.ingress.connector.model.spec {
     public class CustomAction {
 
         private string name;
-        private String[] parents;
+        private String[] parents = new String[0];
         private String macro;
 
         public String Name {
@@ -80,7 +80,7 @@ namespace com.melmedex.ingress.connector.model.spec {
             } else {
                 CustomAction other = (CustomAction)obj;
                 //  Names must be equal
-                if (!this.name.Equals(other.name)) {
+                if (!String.Equals(this.name, other.name)) {
                     return false;
                 }
                 //  Paths must be equal
@@ -88,7 +88,7 @@ namespace com.melmedex.ingress.connector.model.spec {
                     return false;
                 }
                 //  Macros must be equal
-                else if (!this.macro.Equals(other.macro)) {
+                else if (!String.Equals(this.macro, other.macro)) {
                     return false;
                 }
                 //  Permissions must be equal

@@ -783,11 +783,14 @@ namespace com.melmedex.ingress.connector.model.spec
 
         public ModelSpecData Serialize()
         {
-            // Only the base type name and type name are written; label, spec type and object class
-            // name are not.
+            // What CreateSpec reads is written: type name, object class name, base type, spec type
+            // and label.
             ModelSpecData serializableModelSpec = new ModelSpecData();
             serializableModelSpec.baseTypeName = BaseTypeName;
             serializableModelSpec.typeName = TypeName;
+            serializableModelSpec.modelObjectClassname = ModelObjectClassName;
+            serializableModelSpec.specType = SpecType;
+            serializableModelSpec.label = Label;
             return serializableModelSpec;
         }
 
