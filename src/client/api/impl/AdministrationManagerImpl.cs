@@ -1,4 +1,3 @@
-using System.Collections;
 using System;
 using System.Collections.Generic;
 using com.melmedex.ingress.connector;
@@ -82,8 +81,7 @@ namespace com.melmedex.ingress.client.api.impl
             IpcExceptionUtils.CheckForException(ret);
             // The reply must hold a boolean under "result". If the key is missing, unboxing null
             // throws, and a value of another type fails the cast.
-            bool result = ((bool)((Hashtable)ret)["result"]);
-            return result;
+            return (bool)ret["result"];
         }
 
          /// <summary>
@@ -134,8 +132,7 @@ namespace com.melmedex.ingress.client.api.impl
         {
             CookComputing.XmlRpc.XmlRpcStruct ret = iam.deleteMember(connName, memberName);
             IpcExceptionUtils.CheckForException(ret);
-            bool result = ((bool)((Hashtable)ret)["result"]);
-            return result;
+            return (bool)ret["result"];
         }
 
         /// <summary>
@@ -186,7 +183,7 @@ namespace com.melmedex.ingress.client.api.impl
 
             if (ret.ContainsKey("result"))
             {
-                string strtime = ((Hashtable)ret)["result"].ToString();
+                string strtime = ret["result"].ToString();
                 // The text is parsed with the current culture. Unparseable text throws
                 // FormatException.
                 time = DateTime.Parse(strtime);
@@ -207,9 +204,9 @@ namespace com.melmedex.ingress.client.api.impl
             // Stays null when the reply has no "result" key.
             String unitSystem = null;
 
-            if (((Hashtable)ret).ContainsKey("result"))
+            if (ret.ContainsKey("result"))
             {
-                unitSystem = ((Hashtable)ret)["result"].ToString();
+                unitSystem = ret["result"].ToString();
             }
 
             return unitSystem;

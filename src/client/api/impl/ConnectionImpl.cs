@@ -148,9 +148,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// <returns>RsmJobManager</returns>
         public RsmJobManager GetRsmJobManager()
         {
-            // The object cast forces a reference comparison, bypassing any == operator
-            // RsmJobManager may define.
-            if ((object)jobMgr == null)
+            if (jobMgr == null)
             {
                 jobMgr = new RsmJobManager(this);
             }

@@ -188,8 +188,8 @@ namespace com.melmedex.ingress.client.api.search
 			{
 				// Each nested operation becomes its own SearchOperator, recursing to any depth in
 				// list order.
-				SearchOperator[] subOps = new SearchOperator[System.Linq.Enumerable.Count(queryOperation.GetSubExpressions())];
-				for (int i = 0; i < System.Linq.Enumerable.Count(subOps); i++)
+				SearchOperator[] subOps = new SearchOperator[queryOperation.GetSubExpressions().Count];
+				for (int i = 0; i < subOps.Length; i++)
 				{
 					subOps[i] = CreateOperation(queryOperation.GetSubExpressions()[i]);
 				}
@@ -198,8 +198,8 @@ namespace com.melmedex.ingress.client.api.search
 			
 			// Rows are always emitted, possibly as an empty array, since GetRows creates its list
 			// on first use.
-			SearchRow[] rows = new SearchRow[System.Linq.Enumerable.Count(queryOperation.GetRows())];
-			for (int i = 0; i < System.Linq.Enumerable.Count(queryOperation.GetRows()); i++)
+			SearchRow[] rows = new SearchRow[queryOperation.GetRows().Count];
+			for (int i = 0; i < queryOperation.GetRows().Count; i++)
 			{
 				rows[i] = CreateRow(queryOperation.GetRows()[i]);
 			}
