@@ -1,6 +1,7 @@
 using com.melmedex.ingress.client.api.search;
 using com.melmedex.ingress.connector;
 using com.melmedex.ingress.connector.model;
+using com.melmedex.ingress.connector.model.spec;
 using PermissionAction = com.melmedex.ingress.commons.serializable.PermissionDataType;
 using System;
 using System.Collections.Generic;
@@ -60,7 +61,7 @@ namespace com.melmedex.ingress.client.api
 		/// <param name="name">The new Container's name</param>
 		/// <param name="typename">The new object's name</param>
 		/// <returns>The newly created model object.</returns>
-		ModelObject CreateModelObject(String parentPath,String name, System.String typename);
+		ModelObject CreateModelObject(String parentPath,String name, String typename);
 
 		/// <summary>
 		/// Deletes model object on a specified path
@@ -162,7 +163,7 @@ namespace com.melmedex.ingress.client.api
 		/// Gets model specs available on the connected server
 		/// </summary>
 		/// <returns>A list containing all the available model specs.</returns>
-		Dictionary<string, com.melmedex.ingress.connector.model.spec.ModelSpec> GetModelSpecs();
+		Dictionary<string, ModelSpec> GetModelSpecs();
 		/// <summary>
 		/// Gets the history log of the share associated to the specified object
 		/// </summary>

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Serialization;
 using com.melmedex.ingress.connector.model.spec;
 using com.melmedex.ingress.connector.utils;
 using com.melmedex.ingress.commons.serializable;
 using com.melmedex.ingress.client.api;
-using com.melmedex.ingress.connector.model;
 
 namespace com.melmedex.ingress.connector.model
 {
@@ -28,21 +28,21 @@ namespace com.melmedex.ingress.connector.model
         /// <summary>
         /// Children map. Mapped by ModelObject.name: "child1" -> model object.
         /// </summary>
-        private System.Collections.Generic.Dictionary<string, ModelObject> children;
+        private Dictionary<string, ModelObject> children;
 
         /// <summary>
         /// Dynamic properties named in the mapping of dynamic property names (__example2__) to the related property category (__user__)</summary>
-        private System.Collections.Generic.Dictionary<string, string> dynamicProperties;
+        private Dictionary<string, string> dynamicProperties;
 
         /// <summary>
         /// Map of meta data</summary>
-        private System.Collections.Generic.Dictionary<string, Variant> properties;
-        private com.melmedex.ingress.connector.model.spec.ModelSpec spec;
+        private Dictionary<string, Variant> properties;
+        private ModelSpec spec;
         private string typename;
-        private com.melmedex.ingress.client.api.Connection currentConnection;
+        private Connection currentConnection;
         private ModelObjectData data;
 
-        public System.Collections.Generic.Dictionary<string, ModelObject> Children
+        public Dictionary<string, ModelObject> Children
         {
             get
             {
@@ -53,7 +53,7 @@ namespace com.melmedex.ingress.connector.model
                 this.children = value;
             }
         }
-        public System.Collections.Generic.Dictionary<string, string> DynamicProperties
+        public Dictionary<string, string> DynamicProperties
         {
             get
             {
@@ -64,7 +64,7 @@ namespace com.melmedex.ingress.connector.model
                 this.dynamicProperties = value;
             }
         }
-        public System.Collections.Generic.Dictionary<string, Variant> Properties
+        public Dictionary<string, Variant> Properties
         {
             get
             {
@@ -75,7 +75,7 @@ namespace com.melmedex.ingress.connector.model
                 this.properties = value;
             }
         }
-        public com.melmedex.ingress.connector.model.spec.ModelSpec Spec
+        public ModelSpec Spec
         {
             get
             {
@@ -99,7 +99,7 @@ namespace com.melmedex.ingress.connector.model
             }
         }
 
-        public com.melmedex.ingress.client.api.Connection connection
+        public Connection connection
         {
             get
             {
@@ -159,7 +159,7 @@ namespace com.melmedex.ingress.connector.model
 	    /// @return </param>
 	    public static ModelObject Deserialize(string xml)
         {
-            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(ModelObjectData));
+            XmlSerializer serializer = new XmlSerializer(typeof(ModelObjectData));
             ModelObjectData data = (ModelObjectData)Utils.DeserializeStringToObject(xml, serializer);
             // File, container and RefType are rebuilt from the serialized basic type.
             return CreateModelObject(data);
@@ -175,8 +175,8 @@ namespace com.melmedex.ingress.connector.model
             ModelObject @object = new ModelObject();
             @object.ArchiveId = serializable.archiveId;
             @object.DynamicProperties = CreateDynamicPropertiesMap(serializable.dynamicPropertiesMap);
-            @object.SetFile(serializable.basicType == com.melmedex.ingress.commons.serializable.ReferenceDataBasicType.FILE);
-            @object.SetContainer(serializable.basicType == com.melmedex.ingress.commons.serializable.ReferenceDataBasicType.CONTAINER);
+            @object.SetFile(serializable.basicType == ReferenceDataBasicType.FILE);
+            @object.SetContainer(serializable.basicType == ReferenceDataBasicType.CONTAINER);
             @object.Name = serializable.refName;
             @object.Parent = Reference.CreateReference(serializable.parentRef);
             @object.Path = serializable.path;
@@ -199,7 +199,7 @@ namespace com.melmedex.ingress.connector.model
         /// </summary>
         /// <param name="references">
         /// @return </param>
-	    public static System.Collections.Generic.Dictionary<string, ModelObject> CreateChildren(ReferenceDataMapEntry[] references)
+	    public static Dictionary<string, ModelObject> CreateChildren(ReferenceDataMapEntry[] references)
         {
 
             // Children are built as light stubs holding only name, path, archive id, file and
@@ -364,7 +364,7 @@ namespace com.melmedex.ingress.connector.model
             = Children.ContainsKey(name) ? Children[name] : null;
         if(child == null && connection != null)
         {
-            com.melmedex.ingress.client.api.DataManager dm = connection.GetDataManager();
+            DataManager dm = connection.GetDataManager();
             child = dm.FindByPath(this.Path + "/" + name);
             if(child!= null)
             {
@@ -376,7 +376,7 @@ namespace com.melmedex.ingress.connector.model
         return child;
 	}
 
-	public System.Collections.Generic.Dictionary<string, ModelObject>.KeyCollection GetChildNames()
+	public Dictionary<string, ModelObject>.KeyCollection GetChildNames()
     {
         return Children.Keys;
     }
@@ -478,7 +478,7 @@ namespace com.melmedex.ingress.connector.model
         return Spec.GetPropertySpec(name);
     }
 
-	public System.Collections.Generic.List<string> GetStatusFlags()
+	public List<string> GetStatusFlags()
     {
         return Properties["statusFlags"].GetStringList();
     }
@@ -544,7 +544,7 @@ namespace com.melmedex.ingress.connector.model
             // Local time is compared with the stored date. At exactly the expiration instant the
             // item is not yet expired. The date is only read for perishable items, so others need
             // no "expirationDate".
-            DateTime now = System.DateTime.Now;
+            DateTime now = DateTime.Now;
             DateTime expDate = Properties["expirationDate"].GetDate();
             ret = now.CompareTo(expDate) > 0;
         }
@@ -647,7 +647,7 @@ namespace com.melmedex.ingress.connector.model
 	public string Serialize()
     {
         ModelObjectData serializable = CreateSerializable(this);
-        System.Xml.Serialization.XmlSerializer bean = new System.Xml.Serialization.XmlSerializer(typeof(ModelObjectData));
+        XmlSerializer bean = new XmlSerializer(typeof(ModelObjectData));
         return Utils.SerializeObjectToString(serializable, bean);
     }
 
@@ -665,16 +665,16 @@ namespace com.melmedex.ingress.connector.model
         serializable.dynamicPropertiesMap = SerializeDynamicProperties(modelObject.DynamicProperties);
         if (modelObject.IsFile())
         {
-            serializable.basicType = com.melmedex.ingress.commons.serializable.ReferenceDataBasicType.FILE;
+            serializable.basicType = ReferenceDataBasicType.FILE;
         }
         else if (modelObject.IsContainer())
         {
-            serializable.basicType = com.melmedex.ingress.commons.serializable.ReferenceDataBasicType.CONTAINER;
+            serializable.basicType = ReferenceDataBasicType.CONTAINER;
         }
         else
         {
             // Anything that is neither file nor container is sent as MODEL.
-            serializable.basicType = com.melmedex.ingress.commons.serializable.ReferenceDataBasicType.MODEL;
+            serializable.basicType = ReferenceDataBasicType.MODEL;
         }
         serializable.refName = modelObject.Name;
         serializable.parentRef = CreateReferenceData(modelObject.Parent);
@@ -686,7 +686,7 @@ namespace com.melmedex.ingress.connector.model
         return serializable;
     }
 
-	public static VariantDataMapEntry[] SerializeProperties(System.Collections.Generic.Dictionary<string, Variant> dictionary)
+	public static VariantDataMapEntry[] SerializeProperties(Dictionary<string, Variant> dictionary)
     {
         VariantDataMapEntry[] vdmes = new VariantDataMapEntry[dictionary.Count];
         int i = 0;
@@ -703,7 +703,7 @@ namespace com.melmedex.ingress.connector.model
         return vdmes;
     }
 
-	public static MapDataEntry[] SerializeDynamicProperties(System.Collections.Generic.Dictionary<string, string> dictionary)
+	public static MapDataEntry[] SerializeDynamicProperties(Dictionary<string, string> dictionary)
     {
         MapDataEntry[] vdmes = new MapDataEntry[dictionary.Count];
         int i = 0;
@@ -718,7 +718,7 @@ namespace com.melmedex.ingress.connector.model
         return vdmes;
     }
 
-	public static ReferenceDataMapEntry[] SerializeChildren(System.Collections.Generic.Dictionary<string, ModelObject>.ValueCollection valueCollection)
+	public static ReferenceDataMapEntry[] SerializeChildren(Dictionary<string, ModelObject>.ValueCollection valueCollection)
     {
         if (valueCollection == null)
         {
@@ -760,7 +760,7 @@ namespace com.melmedex.ingress.connector.model
         SetUserProperty("expirationDate", new Variant(VariantDataType.DATE, expirationDate));
     }
 
-	public void SetUserProperties(System.Collections.Generic.Dictionary<string, Variant> props)
+	public void SetUserProperties(Dictionary<string, Variant> props)
     {
         foreach (var entry in props)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CookComputing.XmlRpc;
 using com.melmedex.ingress.connector;
 using com.melmedex.ingress.connector.model;
 using com.melmedex.ingress.client.api.ipc;
@@ -53,7 +54,7 @@ namespace com.melmedex.ingress.client.api.impl
         {
             // The XML-RPC proxy takes arrays, so the list is copied to an array first. A null list
             // throws here, before any request is sent.
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.addSubgroups(connName, subgroups.ToArray(), group);
+            XmlRpcStruct ret = iam.addSubgroups(connName, subgroups.ToArray(), group);
             // The reply is checked for a reported error before the call returns, so a failure on
             // the server surfaces to the caller.
             IpcExceptionUtils.CheckForException(ret);
@@ -66,7 +67,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public void AddUsersToGroup(List<string> users, string group)
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.addUsersToGroup(connName, users.ToArray(), group);
+            XmlRpcStruct ret = iam.addUsersToGroup(connName, users.ToArray(), group);
             IpcExceptionUtils.CheckForException(ret);
         }
 
@@ -77,7 +78,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public bool BelongsTo(string member, string group)
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.belongsTo(connName, member, group);
+            XmlRpcStruct ret = iam.belongsTo(connName, member, group);
             IpcExceptionUtils.CheckForException(ret);
             // The reply must hold a boolean under "result". If the key is missing, unboxing null
             // throws, and a value of another type fails the cast.
@@ -92,7 +93,7 @@ namespace com.melmedex.ingress.client.api.impl
          /// </summary>
         public void ClearRecycleBin()
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.clearRecycleBin(connName);
+            XmlRpcStruct ret = iam.clearRecycleBin(connName);
             IpcExceptionUtils.CheckForException(ret);
         }
 
@@ -103,7 +104,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public ModelObject CreateGroup(string groupName)
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.createGroup(connName, groupName);
+            XmlRpcStruct ret = iam.createGroup(connName, groupName);
             // No separate error check is made here, so the raw reply goes straight to ObjectUtils
             // for conversion.
             return ObjectUtils.GetModelObjectFromStruct(conn, ret);
@@ -117,7 +118,7 @@ namespace com.melmedex.ingress.client.api.impl
         public ModelObject CreateUser(string username)
         {
             // Only the name is exposed; the two extra arguments are always sent as empty strings.
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.createUser(connName, username, "", "");
+            XmlRpcStruct ret = iam.createUser(connName, username, "", "");
             return ObjectUtils.GetModelObjectFromStruct(conn, ret);
         }
 
@@ -130,7 +131,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public bool DeleteMember(string memberName)
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.deleteMember(connName, memberName);
+            XmlRpcStruct ret = iam.deleteMember(connName, memberName);
             IpcExceptionUtils.CheckForException(ret);
             return (bool)ret["result"];
         }
@@ -143,7 +144,7 @@ namespace com.melmedex.ingress.client.api.impl
         public void ExecuteScript(string script)
         {
             // Uses the connection's current name rather than the name cached in the constructor.
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.executeScript(conn.GetName(), script);
+            XmlRpcStruct ret = iam.executeScript(conn.GetName(), script);
             IpcExceptionUtils.CheckForException(ret);
         }
 
@@ -154,7 +155,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public ModelObject FindGroup(string groupName)
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.findGroup(connName, groupName);
+            XmlRpcStruct ret = iam.findGroup(connName, groupName);
             return ObjectUtils.GetModelObjectFromStruct(conn, ret);
         }
 
@@ -165,7 +166,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public ModelObject FindUser(string username)
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.findUser(connName, username);
+            XmlRpcStruct ret = iam.findUser(connName, username);
             return ObjectUtils.GetModelObjectFromStruct(conn, ret);
         }
 
@@ -176,7 +177,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public DateTime GetServerTime()
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.getServerTime(connName);
+            XmlRpcStruct ret = iam.getServerTime(connName);
             IpcExceptionUtils.CheckForException(ret);
             // This value is returned unchanged when the reply has no "result" key.
             DateTime time = DateTime.MinValue;
@@ -199,7 +200,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public string GetCurrentUnitSystem()
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.getCurrentUsersUnitSystem(connName);
+            XmlRpcStruct ret = iam.getCurrentUsersUnitSystem(connName);
             IpcExceptionUtils.CheckForException(ret);
             // Stays null when the reply has no "result" key.
             String unitSystem = null;
@@ -219,7 +220,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public void RemoveSubgroups(List<string> subgroups, string group)
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.removeSubgroups(connName, subgroups.ToArray(), group);
+            XmlRpcStruct ret = iam.removeSubgroups(connName, subgroups.ToArray(), group);
             IpcExceptionUtils.CheckForException(ret);
         }
 
@@ -230,7 +231,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public void RemoveUsersFromGroup(List<string> users, string group)
         {
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.removeUsersFromGroup(connName, users.ToArray(), group);
+            XmlRpcStruct ret = iam.removeUsersFromGroup(connName, users.ToArray(), group);
             IpcExceptionUtils.CheckForException(ret);
         }
 
@@ -242,7 +243,7 @@ namespace com.melmedex.ingress.client.api.impl
         public void RestoreRecycleBin(List<string> idsToRestore)
         {
             // An empty list is sent as an empty array.
-            CookComputing.XmlRpc.XmlRpcStruct ret = iam.restoreRecycleBin(connName, idsToRestore.ToArray());
+            XmlRpcStruct ret = iam.restoreRecycleBin(connName, idsToRestore.ToArray());
             IpcExceptionUtils.CheckForException(ret);
         }
     }

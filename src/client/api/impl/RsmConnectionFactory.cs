@@ -22,7 +22,7 @@ namespace com.melmedex.ingress.client.api.impl
 		// Creates a new connection using user provided parameters
 		public override IConnection Open(Uri uri, string userName, string password, string workspace, string connectionName, bool closeExisting)
 		{
-			com.melmedex.ingress.client.api.Connection conn = ConnectionFactory.Open(uri.ToString(), userName, password, workspace, closeExisting);
+			Connection conn = ConnectionFactory.Open(uri.ToString(), userName, password, workspace, closeExisting);
 			// The new connection is saved under the given name before wrapping, so it appears in
 			// later name listings.
 			conn.Save(connectionName, true);
@@ -35,7 +35,7 @@ namespace com.melmedex.ingress.client.api.impl
 		public override IConnection OpenExisting(string existingConnectionName, bool closeExisting)
 		{
 			// Loads a saved connection by name; closeExisting is passed through unchanged.
-			com.melmedex.ingress.client.api.Connection conn = ConnectionFactory.Load(existingConnectionName, closeExisting);
+			Connection conn = ConnectionFactory.Load(existingConnectionName, closeExisting);
 			RsmConnection connection = new RsmConnection(conn);
 
 			return connection;
