@@ -199,8 +199,7 @@ namespace com.melmedex.ingress.client.api
         {
             Dictionary<string, ConnectionDetails> cons = GetConnections();
             // Each call rebuilds the whole connection table through GetConnections.
-            ConnectionDetails details = cons.ContainsKey(name) ? cons[name] : null;
-            return details;
+            return cons.ContainsKey(name) ? cons[name] : null;
         }
 
         /// <summary>
@@ -576,9 +575,7 @@ namespace com.melmedex.ingress.client.api
         /// </summary>
         private static Connection CreateConnection(XmlRpcStruct data)
         {
-            ConnectionDetails dets = ParseConnection(data);
-            Connection conn = new ConnectionImpl(dets);
-            return conn;
+            return new ConnectionImpl(ParseConnection(data));
         }
 
         /// <summary>
@@ -698,9 +695,7 @@ namespace com.melmedex.ingress.client.api
             foreach (string s in data.Keys)
             {
                 // need to extract the ConnectionDetails
-                XmlRpcStruct d = (XmlRpcStruct)data[s];
-                ConnectionDetails det = ParseConnection(d);
-                dets[s] = det;
+                dets[s] = ParseConnection((XmlRpcStruct)data[s]);
             }
 
             return dets;

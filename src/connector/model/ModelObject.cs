@@ -213,9 +213,7 @@ namespace com.melmedex.ingress.connector.model
 
 	            ReferenceData refData = mapEntry.value;
     
-                ModelObject @ref;
-                
-                @ref = new ModelObject();
+                ModelObject @ref = new ModelObject();
                 @ref.ArchiveId = refData.archiveId;
                 @ref.Name = refData.refName;
                 // A reference without its own name is named and keyed by its map key.
@@ -244,10 +242,9 @@ namespace com.melmedex.ingress.connector.model
         {
             foreach (MapDataEntry item in items)
             {
-                Variant dit = new Variant(VariantDataType.STRING, item.value);
                 // Each value is passed through a STRING Variant and read back as a string. A
                 // repeated key keeps its last value.
-                retMap[item.key] = dit != null ? dit.GetString() : "";
+                retMap[item.key] = new Variant(VariantDataType.STRING, item.value).GetString();
             }
         }
         return retMap;
@@ -260,8 +257,7 @@ namespace com.melmedex.ingress.connector.model
 	/// @return </param>
 	public static ModelSpec CreateSpec(ModelSpecData serializableModel)
     {
-        ModelSpec spec = ModelSpec.CreateSpec(serializableModel);
-        return spec;
+        return ModelSpec.CreateSpec(serializableModel);
     }
 
 	public void SetContainer(bool container)
@@ -287,11 +283,8 @@ namespace com.melmedex.ingress.connector.model
         {
             foreach (VariantDataMapEntry vdme in sprops)
             {
-                string k = vdme.key;
-                VariantData sdit = vdme.value;
-                Variant dit = Variant.CreateVariant(sdit);
                 // A repeated key keeps its last value.
-                map[k] = dit;
+                map[vdme.key] = Variant.CreateVariant(vdme.value);
             }
         }
         return map;
@@ -419,16 +412,12 @@ namespace com.melmedex.ingress.connector.model
     {
         // Falls back to Name when there is no "__viewName__" dynamic property; GetViewPath falls
         // back to Path the same way.
-        string displayName
-            = DynamicProperties.ContainsKey("__viewName__") ? DynamicProperties["__viewName__"] : Name;
-        return displayName;
+        return DynamicProperties.ContainsKey("__viewName__") ? DynamicProperties["__viewName__"] : Name;
     }
 
 	public string GetViewPath()
     {
-        string viewPath
-            = DynamicProperties.ContainsKey("__viewPath__") ? DynamicProperties["__viewPath__"] : Path;
-        return viewPath;
+        return DynamicProperties.ContainsKey("__viewPath__") ? DynamicProperties["__viewPath__"] : Path;
     }
 
 	public DateTime GetExpirationDate()
@@ -506,13 +495,11 @@ namespace com.melmedex.ingress.connector.model
 
     public static bool HasPermission(ModelObject obj, string action)
     {
-        bool ret = false;
         Variant allowedActions = obj.GetProperty("__allowed_actions__");
         List<string> actions = allowedActions != null ? allowedActions.GetStringList() : new List<string>();
         // The action must be an exact, case-sensitive entry in "__allowed_actions__"; without it
         // nothing is allowed.
-        ret = actions.Contains(action);
-        return ret;
+        return actions.Contains(action);
     }
 
 	public bool IsArchived()
@@ -574,8 +561,7 @@ namespace com.melmedex.ingress.connector.model
         string policy = policyVariant == null ? "" : policyVariant.IsMultivalued() ? policyVariant.GetStringList()[1] : policyVariant.GetString();
         Variant lockVariant = GetProperty("checkedOutBy");
         string @lock = lockVariant != null ? lockVariant.GetString() : null;
-        bool ret = policy.Equals("lockingEnabled") && @lock != null && username != null && @lock.Equals(username);
-        return ret;
+        return policy.Equals("lockingEnabled") && @lock != null && username != null && @lock.Equals(username);
     }
 
 	public bool IsModified()
@@ -690,10 +676,9 @@ namespace com.melmedex.ingress.connector.model
     {
         VariantDataMapEntry[] vdmes = new VariantDataMapEntry[dictionary.Count];
         int i = 0;
-        VariantDataMapEntry vdme;
         foreach (var entry in dictionary)
         {
-            vdme = new VariantDataMapEntry();
+            VariantDataMapEntry vdme = new VariantDataMapEntry();
             vdme.key = entry.Key;
             // A null value is kept as an entry with a null value, so the array length always
             // equals the count.
@@ -707,10 +692,9 @@ namespace com.melmedex.ingress.connector.model
     {
         MapDataEntry[] vdmes = new MapDataEntry[dictionary.Count];
         int i = 0;
-        MapDataEntry vdme;
         foreach (var entry in dictionary)
         {
-            vdme = new MapDataEntry();
+            MapDataEntry vdme = new MapDataEntry();
             vdme.key = entry.Key;
             vdme.value = entry.Value;
             vdmes[i++] = vdme;

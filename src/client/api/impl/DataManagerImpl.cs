@@ -219,10 +219,7 @@ namespace com.melmedex.ingress.client.api.impl
             XmlRpcStruct result =
                 idm.executeSavedQuery(conn.GetName(), query, shared);
 
-            HashSet<ModelObject> objects =
-                ObjectUtils.GetSetOfModelObjectsFromStruct(conn, result);
-
-            return objects;
+            return ObjectUtils.GetSetOfModelObjectsFromStruct(conn, result);
         }
 
         /// <summary>
@@ -245,9 +242,7 @@ namespace com.melmedex.ingress.client.api.impl
             XmlRpcStruct result =
                 idm.findById(conn.GetName(), archiveId);
 
-            ModelObject obj =
-                ObjectUtils.GetModelObjectFromStruct(conn, result);
-            return obj;
+            return ObjectUtils.GetModelObjectFromStruct(conn, result);
         }
 
         /// <summary>
@@ -276,10 +271,7 @@ namespace com.melmedex.ingress.client.api.impl
             XmlRpcStruct result =
                 idm.findByKeyword(conn.GetName(), keyword, paths.ToArray());
 
-            HashSet<ModelObject> objects =
-                ObjectUtils.GetSetOfModelObjectsFromStruct(conn, result);
-
-            return objects;
+            return ObjectUtils.GetSetOfModelObjectsFromStruct(conn, result);
         }
 
         /// <summary>
@@ -295,9 +287,7 @@ namespace com.melmedex.ingress.client.api.impl
             XmlRpcStruct result =
                 idm.findByPath(conn.GetName(), path);
 
-            ModelObject obj =
-                ObjectUtils.GetModelObjectFromStruct(conn, result);
-            return obj;
+            return ObjectUtils.GetModelObjectFromStruct(conn, result);
         }
 
         /// <summary>
@@ -310,10 +300,7 @@ namespace com.melmedex.ingress.client.api.impl
             XmlRpcStruct result =
                 idm.findByQuery(conn.GetName(), query.Serialize());
 
-            HashSet<ModelObject> objects =
-                ObjectUtils.GetSetOfModelObjectsFromStruct(conn, result);
-
-            return objects;
+            return ObjectUtils.GetSetOfModelObjectsFromStruct(conn, result);
         }
 
         /// <summary>
@@ -392,10 +379,7 @@ namespace com.melmedex.ingress.client.api.impl
             XmlRpcStruct result =
                 idm.getListing(conn.GetName(), path);
 
-            List<ModelObject> objects =
-                ObjectUtils.GetListOfModelObjectsFromStruct(conn, result);
-
-            return objects;
+            return ObjectUtils.GetListOfModelObjectsFromStruct(conn, result);
         }
 
         /// <summary>
@@ -558,10 +542,7 @@ namespace com.melmedex.ingress.client.api.impl
         public bool IsUsingCache()
         {
             /* Send request */
-            bool result =
-                idm.isUsingCache(conn.GetName());
-
-            return result;
+            return idm.isUsingCache(conn.GetName());
         }
 
         /// <summary>
@@ -578,10 +559,7 @@ namespace com.melmedex.ingress.client.api.impl
         {
             // Locks by path rather than by serialized object, and returns the connector's boolean
             // without an error check.
-            bool success =
-                idm.lockObject(conn.GetName(), toLock.Path, recursive);
-
-            return success;
+            return idm.lockObject(conn.GetName(), toLock.Path, recursive);
         }
 
         /// <summary>
@@ -722,10 +700,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// <returns>True - if the objects are successfully unlocked, otherwise false.</returns>
         public bool Unlock(ModelObject toUnlock, bool recursive = false)
         {
-            bool success =
-                idm.unlock(conn.GetName(), toUnlock.Path, recursive);
-
-            return success;
+            return idm.unlock(conn.GetName(), toUnlock.Path, recursive);
         }
 
         /// <summary>

@@ -26,9 +26,7 @@ namespace com.melmedex.ingress.client.api.impl
 			// The new connection is saved under the given name before wrapping, so it appears in
 			// later name listings.
 			conn.Save(connectionName, true);
-			RsmConnection connection = new RsmConnection(conn);
-
-			return connection;
+			return new RsmConnection(conn);
 		}
 
 		// Re-opens an existing connection based on its name provided by the user
@@ -36,9 +34,7 @@ namespace com.melmedex.ingress.client.api.impl
 		{
 			// Loads a saved connection by name; closeExisting is passed through unchanged.
 			Connection conn = ConnectionFactory.Load(existingConnectionName, closeExisting);
-			RsmConnection connection = new RsmConnection(conn);
-
-			return connection;
+			return new RsmConnection(conn);
 		}
 
 		// Reads the available connections persisted on the local machine
@@ -55,12 +51,10 @@ namespace com.melmedex.ingress.client.api.impl
 			// details-based wrapper that opens lazily.
 			foreach (var conn in ConnectionFactory.GetConnections())
 			{
-				RsmConnection connection = new RsmConnection(conn.Value);
-				connList.Add(connection);
+				connList.Add(new RsmConnection(conn.Value));
 			}
 			// Returned read-only, so callers cannot change the list of wrappers.
-			ReadOnlyCollection<IConnection> conns = new ReadOnlyCollection<IConnection>(connList);
-			return conns;
+			return new ReadOnlyCollection<IConnection>(connList);
 		}
 	}
 }

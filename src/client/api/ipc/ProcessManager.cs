@@ -359,8 +359,7 @@ namespace com.melmedex.ingress.client.api.ipc
             
             // Read as-is with no trimming, so a trailing newline in the file would end up in the
             // URL.
-            string port = File.ReadAllText(portFilePath);
-            return port;
+            return File.ReadAllText(portFilePath);
         }
 
         private void StartEventHandler()

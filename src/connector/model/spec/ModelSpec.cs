@@ -371,7 +371,6 @@ namespace com.melmedex.ingress.connector.model.spec
 
         protected void AddChildSpec(ChildSpec childSpec)
         {
-            ChildSpec childSpec2;
             // List children are nameless: the name is cleared before comparing, and a child equal
             // to one already present is dropped without error. List children are never recorded as
             // required.
@@ -379,10 +378,9 @@ namespace com.melmedex.ingress.connector.model.spec
             {
                 // Can only have one member of a list
                 childSpec.Name = "";
-                foreach (var item in Children)
+                foreach (ChildSpec child in Children)
                 {
-                    childSpec2 = item;
-                    if (childSpec.Equals(childSpec2))
+                    if (childSpec.Equals(child))
                     {
                         return;
                     }
@@ -400,10 +398,9 @@ namespace com.melmedex.ingress.connector.model.spec
                 if (childSpec.Occurs.Equals("optional")
                   || childSpec.Occurs.Equals("required"))
                 {
-                    foreach (var item in Children)
+                    foreach (ChildSpec child in Children)
                     {
-                        childSpec2 = item;
-                        if (childSpec.Name.Equals(childSpec2.Name))
+                        if (childSpec.Name.Equals(child.Name))
                             throw new Exception("Duplicate child name: " + childSpec.Name);
                     }
                 }
@@ -509,14 +506,12 @@ namespace com.melmedex.ingress.connector.model.spec
 
         public void ApplyExtensions()
         {
-            HashSet<string> mixins = new HashSet<string>();
             foreach(Extension ex in Extensions)
             {
                 // Each extension's script goes through the ModelScriptInstance setter, so scripts
                 // accumulate in extension order. Mixins already present are ignored by the set.
-                mixins = ex.Mixins;
                 SetCustomActions(ex.CustomActions);
-                foreach(String mixin in mixins)
+                foreach(String mixin in ex.Mixins)
                 {
                     AddMixin(mixin);
                 }
