@@ -586,13 +586,12 @@ namespace com.melmedex.ingress.client.api
         {
             // Starts a new shared dictionary, which the loop below then fills.
             CONNECTION_DETAILS = new Dictionary<string, ConnectionDetails>();
-            string ekmDataDir = PathUtils.GetEkmDataDir();
-            ekmDataDir = Path.Combine(ekmDataDir, "connections");
+            string connectionsDir = Path.Combine(PathUtils.GetEkmDataDir(), "connections");
 
-            if (!Directory.Exists(ekmDataDir))
+            if (!Directory.Exists(connectionsDir))
                 return;
 
-            string[] files = Directory.GetFiles(ekmDataDir);
+            string[] files = Directory.GetFiles(connectionsDir);
             // The serializer fills only the [DataMember] fields and does not run a constructor.
             // Fields missing from a file keep their default values.
             DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(ConnectionDetails));
@@ -622,13 +621,12 @@ namespace com.melmedex.ingress.client.api
         /// </summary>
         private static void GetNamesFromEkmProperties(List<string> names)
         {
-            string ekmDataDir = PathUtils.GetEkmDataDir();
-            ekmDataDir = Path.Combine(ekmDataDir, "ekm.properties");
+            string propertiesFile = Path.Combine(PathUtils.GetEkmDataDir(), "ekm.properties");
 
-            if (!File.Exists(ekmDataDir))
+            if (!File.Exists(propertiesFile))
                 return;
 
-            using StreamReader reader = new StreamReader(ekmDataDir);
+            using StreamReader reader = new StreamReader(propertiesFile);
             string line = null;
             while ((line = reader.ReadLine()) != null)
             {
@@ -653,14 +651,14 @@ namespace com.melmedex.ingress.client.api
             ConnectionDetails dets = new ConnectionDetails();
 
             // XML-RPC arrays arrive as object[]. A missing key throws when Length is read.
-            object[] jworkspaces = (object[])data[ConnectionDetails.AVAILABLE_WORKSPACES];
-            string[] csworkspaces = new string[jworkspaces.Length];
-            for (int i = 0; i < jworkspaces.Length; i++)
+            object[] replyWorkspaces = (object[])data[ConnectionDetails.AVAILABLE_WORKSPACES];
+            string[] workspaces = new string[replyWorkspaces.Length];
+            for (int i = 0; i < replyWorkspaces.Length; i++)
             {
-                csworkspaces[i] = jworkspaces[i].ToString();
+                workspaces[i] = replyWorkspaces[i].ToString();
             }
 
-            dets.SetAvailableWorkspaces(csworkspaces);
+            dets.SetAvailableWorkspaces(workspaces);
             // The host must be an absolute URI string, or this throws UriFormatException.
             dets.SetLocation(new Uri((string)data[ConnectionDetails.HOST]));
             dets.SetName((string)data[ConnectionDetails.NAME]);

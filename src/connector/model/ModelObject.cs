@@ -633,8 +633,8 @@ namespace com.melmedex.ingress.connector.model
 	public string Serialize()
     {
         ModelObjectData serializable = CreateSerializable(this);
-        XmlSerializer bean = new XmlSerializer(typeof(ModelObjectData));
-        return Utils.SerializeObjectToString(serializable, bean);
+        XmlSerializer serializer = new XmlSerializer(typeof(ModelObjectData));
+        return Utils.SerializeObjectToString(serializable, serializer);
     }
 
 	public static ModelObjectData CreateSerializable(ModelObject modelObject)
@@ -690,16 +690,16 @@ namespace com.melmedex.ingress.connector.model
 
 	public static MapDataEntry[] SerializeDynamicProperties(Dictionary<string, string> dictionary)
     {
-        MapDataEntry[] vdmes = new MapDataEntry[dictionary.Count];
+        MapDataEntry[] entries = new MapDataEntry[dictionary.Count];
         int i = 0;
         foreach (var entry in dictionary)
         {
-            MapDataEntry vdme = new MapDataEntry();
-            vdme.key = entry.Key;
-            vdme.value = entry.Value;
-            vdmes[i++] = vdme;
+            MapDataEntry mapEntry = new MapDataEntry();
+            mapEntry.key = entry.Key;
+            mapEntry.value = entry.Value;
+            entries[i++] = mapEntry;
         }
-        return vdmes;
+        return entries;
     }
 
 	public static ReferenceDataMapEntry[] SerializeChildren(Dictionary<string, ModelObject>.ValueCollection valueCollection)
@@ -710,18 +710,18 @@ namespace com.melmedex.ingress.connector.model
         }
         else
         {
-            ReferenceDataMapEntry[] vdmes = new ReferenceDataMapEntry[valueCollection.Count];
-            for (int i = 0; i < vdmes.Length; i++)
+            ReferenceDataMapEntry[] entries = new ReferenceDataMapEntry[valueCollection.Count];
+            for (int i = 0; i < entries.Length; i++)
             {
                 ReferenceData rd = CreateReferenceData(valueCollection.ElementAt(i));
                 ReferenceDataMapEntry mapEntry = new ReferenceDataMapEntry();
                 // Keyed by the child's own name, not by its dictionary key.
                 mapEntry.key = rd.refName;
                 mapEntry.value = rd;
-                vdmes[i] = mapEntry;
+                entries[i] = mapEntry;
             }
 
-            return vdmes;
+            return entries;
         }
     }
 

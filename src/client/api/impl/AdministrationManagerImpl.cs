@@ -143,7 +143,6 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public void ExecuteScript(string script)
         {
-            // Uses the connection's current name rather than the name cached in the constructor.
             XmlRpcStruct ret = iam.executeScript(conn.GetName(), script);
             IpcExceptionUtils.CheckForException(ret);
         }

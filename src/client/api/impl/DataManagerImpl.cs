@@ -399,15 +399,15 @@ namespace com.melmedex.ingress.client.api.impl
                 /* Check for exception and throw it */
                 IpcExceptionUtils.CheckForException(result);
 
-                XmlRpcStruct result2 =
+                XmlRpcStruct serializedSpecs =
                     (XmlRpcStruct)result[RESULT];
 
                 // Each key is a type name, and its value is a serialized spec string passed to
                 // ModelSpec.Deserialize.
-                foreach (string typename in result2.Keys)
+                foreach (string typename in serializedSpecs.Keys)
                 {
                     loaded[typename] =
-                        ModelSpec.Deserialize(result2[typename].ToString());
+                        ModelSpec.Deserialize(serializedSpecs[typename].ToString());
                 }
                 this.specs = loaded;
             }

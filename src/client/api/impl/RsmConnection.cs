@@ -58,10 +58,10 @@ namespace com.melmedex.ingress.client.api.impl
 				{
 					// Looks up a live connection by saved name once; on failure conn stays null
 					// and is tried again on the next check.
-					Connection conn = ConnectionFactory.GetConnection(details.GetName());
-					if(conn != null) 
+					Connection live = ConnectionFactory.GetConnection(details.GetName());
+					if(live != null) 
 					{
-						this.conn = conn;
+						this.conn = live;
 					}
 				}
 				isOpen = conn != null ? conn.IsOpen() : details.IsOpened();

@@ -23,7 +23,7 @@ namespace com.melmedex.ingress.client.api.ipc
 
         private static ProcessManager singleton;
         private ILog log;
-        private Process p;
+        private Process serverProcess;
         private string xmlRpcPort;
         private EventThread eventHandler;
         private string clientId;
@@ -119,9 +119,9 @@ namespace com.melmedex.ingress.client.api.ipc
             bool serverStarted = false;
             try
             {
-                if (singleton != null && singleton.p != null)
+                if (singleton != null && singleton.serverProcess != null)
                 {
-                    serverStarted = !singleton.p.HasExited;
+                    serverStarted = !singleton.serverProcess.HasExited;
                 }
                 else
                 {
@@ -381,7 +381,7 @@ namespace com.melmedex.ingress.client.api.ipc
 
             string java = GetJava(debug);
             string classpath = ConstructClasspath();
-            p = new Process();
+            serverProcess = new Process();
 
             ProcessStartInfo psi = new ProcessStartInfo();
             psi.FileName = java;
@@ -411,16 +411,16 @@ namespace com.melmedex.ingress.client.api.ipc
             log.Debug("Executable: " + psi.FileName);
             log.Debug("Command line arguments: " + psi.Arguments);
 
-            p.StartInfo = psi;
+            serverProcess.StartInfo = psi;
 
-            bool success = p.Start();
+            bool success = serverProcess.Start();
             if (success)
             {
                 // Checked right after Start, so this only catches a very fast crash; a later
                 // failure surfaces as a port-file timeout.
-                if (p.HasExited)
+                if (serverProcess.HasExited)
                 {
-                    string errorOut = p.StandardError.ReadToEnd();
+                    string errorOut = serverProcess.StandardError.ReadToEnd();
                     Console.WriteLine("Process start error:");
                     Console.WriteLine(errorOut);
                     throw new EkmException("XML-RPC: Process exited immediately after start");
@@ -429,7 +429,7 @@ namespace com.melmedex.ingress.client.api.ipc
                 {
                     // Drained in the background, so a full pipe never blocks the server.
                     if (psi.RedirectStandardError)
-                        p.BeginErrorReadLine();
+                        serverProcess.BeginErrorReadLine();
                     xmlRpcPort = ReadPortFile();
                     log.Info("XML-RPC server started on port: " + xmlRpcPort);
                 }
@@ -443,7 +443,7 @@ namespace com.melmedex.ingress.client.api.ipc
         internal Boolean IsProcessStarted() {
             try
             {
-                return (p != null) && !p.HasExited;
+                return (serverProcess != null) && !serverProcess.HasExited;
             }
             catch (InvalidOperationException)
             {
@@ -467,7 +467,7 @@ namespace com.melmedex.ingress.client.api.ipc
                 {
                     clientId = null;
                     log.Debug("Shutdown request sent to XML-RPC server");
-                    if (p != null)
+                    if (serverProcess != null)
                     {
                         WaitForProcessExit();
                         success = true;
@@ -500,13 +500,13 @@ namespace com.melmedex.ingress.client.api.ipc
         /// </summary>
         private void WaitForProcessExit()
         {
-            int maximunWaitingTime = 0;
+            int waitedTime = 0;
             log.Debug("Waiting on process exit");
             while (IsProcessStarted())
             {
                 Thread.Sleep(1000);
-                maximunWaitingTime += 1000;
-                if (maximunWaitingTime >= 30000)
+                waitedTime += 1000;
+                if (waitedTime >= 30000)
                 {
                     log.Debug("Waiting on process exit exceeded 30 seconds");
                     break;
@@ -514,7 +514,7 @@ namespace com.melmedex.ingress.client.api.ipc
 
             }
             log.Debug("XML-RPC server process terminated");
-            p = null;
+            serverProcess = null;
         }
 
         /// <summary>
