@@ -143,7 +143,7 @@ namespace com.melmedex.ingress.client.api.impl
         /// </summary>
         public void ExecuteScript(string script)
         {
-            XmlRpcStruct ret = iam.executeScript(conn.GetName(), script);
+            XmlRpcStruct ret = iam.executeScript(connName, script);
             IpcExceptionUtils.CheckForException(ret);
         }
 
